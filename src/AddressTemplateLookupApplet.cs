@@ -1,9 +1,7 @@
 using System;
-using Welririx.Security;
 using Welririx.Core;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
-using Welririx.Data;
 using Welririx.Core.Data;
 using Welririx.Search;
 

@@ -2,24 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.UI;
-using System.Web.UI.WebControls;
 
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Business.Common;
-using Welririx.Core.Serialization;
-using Welririx.Content;
-using Welririx.Core.Business.Moniker;
 
 using Welririx.UI.Web;
 
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 
-using Welririx.Core.Authentication;
-using Welririx.UI.Web.Query;
-using Welririx.Core.Query;
-using Welririx.UI.Web.Query.Controls;
 
 namespace Welririx.Billing
 {

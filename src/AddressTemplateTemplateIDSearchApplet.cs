@@ -2,7 +2,6 @@ using System;
 using Welririx.Core;
 using Welririx.Core.Data;
 using Welririx.Core.Business;
-using Welririx.Core.Logging;
 using Welririx.Search;
 
 namespace Welririx.Billing {

@@ -6,7 +6,6 @@ using Welririx.Core.Security;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.Utility;
 
 namespace Welririx.Billing {
     /// <summary>

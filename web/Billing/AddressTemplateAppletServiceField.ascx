@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<w:GroupArea ID="gaServiceField" runat="server" Title="Service fields" />

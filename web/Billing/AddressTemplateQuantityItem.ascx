@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<w:GroupArea ID="gaGarbageQuantityField" runat="server" Title="Fields" />
