@@ -377,9 +377,10 @@ namespace Welririx.UI.Web {
 
 		internal override Result Refresh() { return LoadInfoComponent(InfoKey); }
 
-		/// <summary>Updates the component when the page is not clean.</summary>
+		/// <summary>Updates the component, with the values its controls hold now, when the page is not clean.</summary>
 		public override Result DefaultUpdateRule() {
 			Result result = Result.Success;
+			if(View != null) View.WriteBindings();
 			object component = CompList.GetByID(InfoCompID ?? "");
 			if(!IsClean && component != null) {
 				result += (Result)component.GetType().GetMethod("Update", Type.EmptyTypes).Invoke(component, null);

@@ -471,6 +471,7 @@ namespace Welririx.UI.Web.Controls {
 					State.DeletedKeys.Add(key);
 					return p_objApplet.Invoke(DeleteEvent);
 				case "open":
+					if(index < 0) return Result.Success;
 					return p_objApplet.OpenInfoViewer(OpenApplet, Converter.CastToInt(key), rows.ConvertAll(r => (object)Converter.CastToInt(r.Key)));
 				default:
 					int other = p_sKind == "up" ? index - 1 : index + 1;

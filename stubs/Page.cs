@@ -142,8 +142,13 @@ namespace Welririx.UI.Web.Controls {
 				if(Applet.Props.TryGetValue(control.UniqueID, out state)) control.LoadState(state);
 			}
 			if(Request.HttpMethod != "POST") return;
+			foreach(WelririxControl control in FindAll<WelririxControl>(this)) control.LoadPosted(Request.Form);
+			WriteBindings();
+		}
+
+		/// <summary>Writes the posted controls' values into their bound components.</summary>
+		internal void WriteBindings() {
 			foreach(WelririxControl control in FindAll<WelririxControl>(this)) {
-				control.LoadPosted(Request.Form);
 				if(control.Posted && Binding.Write(Applet, control.BindingPath, control.Value)) Applet.IsClean = false;
 			}
 		}
