@@ -38,9 +38,9 @@ namespace Welririx.Billing {
 			return Fill(Database.Query("SELECT * FROM AddressTemplate WHERE AddressTemplateKey = @p0", AddressTemplateKey));
 		}
 
-		/// <summary>Loads the template whose ID matches TemplateID, ignoring case and trailing spaces.</summary>
+		/// <summary>Loads the template whose ID matches TemplateID, ignoring case and surrounding spaces.</summary>
 		public Result LoadByID() {
-			return Fill(Database.Query("SELECT * FROM AddressTemplate WHERE AddressTemplateKey > 1 AND UPPER(RTRIM(TemplateID)) = UPPER(RTRIM(@p0))", TemplateID));
+			return Fill(Database.Query("SELECT * FROM AddressTemplate WHERE AddressTemplateKey > 1 AND UPPER(TRIM(TemplateID)) = UPPER(TRIM(@p0))", TemplateID));
 		}
 
 		public Result Add() {

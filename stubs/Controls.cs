@@ -39,14 +39,15 @@ namespace Welririx.UI.Web.Controls {
 
 		internal virtual void ShowValue(object p_objValue) { }
 
+		/// <summary>The properties that the control keeps between requests.</summary>
+		internal virtual string[] Kept { get { return new string[] { "Visible", "Enabled" }; } }
+
 		internal virtual void SaveState(Dictionary<string, object> p_objState) {
-			p_objState["Visible"] = Visible;
-			p_objState["Enabled"] = Enabled;
+			foreach(string name in Kept) p_objState[name] = GetType().GetProperty(name).GetValue(this, null);
 		}
 
 		internal virtual void LoadState(Dictionary<string, object> p_objState) {
-			Visible = (bool)p_objState["Visible"];
-			Enabled = (bool)p_objState["Enabled"];
+			foreach(string name in Kept) GetType().GetProperty(name).SetValue(this, p_objState[name], null);
 		}
 
 		internal virtual void LoadPosted(NameValueCollection p_objForm) { }
@@ -93,15 +94,7 @@ namespace Welririx.UI.Web.Controls {
 
 		internal override void ShowValue(object p_objValue) { m_sText = Converter.CastToString(p_objValue); }
 
-		internal override void SaveState(Dictionary<string, object> p_objState) {
-			base.SaveState(p_objState);
-			p_objState["Text"] = m_sText;
-		}
-
-		internal override void LoadState(Dictionary<string, object> p_objState) {
-			base.LoadState(p_objState);
-			m_sText = (string)p_objState["Text"];
-		}
+		internal override string[] Kept { get { return new string[] { "Visible", "Enabled", "Text" }; } }
 
 		internal override void LoadPosted(NameValueCollection p_objForm) {
 			Posted = Usable && p_objForm[UniqueID] != null;
@@ -150,15 +143,7 @@ namespace Welririx.UI.Web.Controls {
 
 		public string ClickEvent { get; set; }
 
-		internal override void SaveState(Dictionary<string, object> p_objState) {
-			base.SaveState(p_objState);
-			p_objState["Text"] = m_sText;
-		}
-
-		internal override void LoadState(Dictionary<string, object> p_objState) {
-			base.LoadState(p_objState);
-			m_sText = (string)p_objState["Text"];
-		}
+		internal override string[] Kept { get { return new string[] { "Visible", "Enabled", "Text" }; } }
 
 		internal override Result RunAction(ChildVisualApplet p_objApplet, string p_sKind, string p_sArgument) {
 			return p_objApplet.Invoke(ClickEvent);
@@ -177,15 +162,7 @@ namespace Welririx.UI.Web.Controls {
 
 		internal override void ShowValue(object p_objValue) { Checked = p_objValue is bool && (bool)p_objValue; }
 
-		internal override void SaveState(Dictionary<string, object> p_objState) {
-			base.SaveState(p_objState);
-			p_objState["Checked"] = Checked;
-		}
-
-		internal override void LoadState(Dictionary<string, object> p_objState) {
-			base.LoadState(p_objState);
-			Checked = (bool)p_objState["Checked"];
-		}
+		internal override string[] Kept { get { return new string[] { "Visible", "Enabled", "Checked" }; } }
 
 		/// <summary>A shown check box posts its name in "__checkboxes"; its own field only when checked.</summary>
 		internal override void LoadPosted(NameValueCollection p_objForm) {
@@ -253,18 +230,19 @@ namespace Welririx.UI.Web.Controls {
 		internal override void SaveState(Dictionary<string, object> p_objState) {
 			base.SaveState(p_objState);
 			List<Button> buttons = new List<Button>();
-			foreach(Button button in Controls) {
-				buttons.Add(new Button { ID = button.ID, Text = button.Text, EventName = button.EventName, PredefinedType = button.PredefinedType, ValidatesPageControls = button.ValidatesPageControls, Enabled = button.Enabled, Visible = button.Visible });
-			}
+			foreach(Button button in Controls) buttons.Add(Copy(button));
 			p_objState["Buttons"] = buttons;
 		}
 
 		internal override void LoadState(Dictionary<string, object> p_objState) {
 			base.LoadState(p_objState);
 			Controls.Clear();
-			foreach(Button button in (List<Button>)p_objState["Buttons"]) {
-				Controls.Add(new Button { ID = button.ID, Text = button.Text, EventName = button.EventName, PredefinedType = button.PredefinedType, ValidatesPageControls = button.ValidatesPageControls, Enabled = button.Enabled, Visible = button.Visible });
-			}
+			foreach(Button button in (List<Button>)p_objState["Buttons"]) Controls.Add(Copy(button));
+		}
+
+		private static Button Copy(Button p_objButton) {
+			return new Button { ID = p_objButton.ID, Text = p_objButton.Text, EventName = p_objButton.EventName, PredefinedType = p_objButton.PredefinedType,
+				ValidatesPageControls = p_objButton.ValidatesPageControls, Enabled = p_objButton.Enabled, Visible = p_objButton.Visible };
 		}
 
 		protected override void Render(HtmlTextWriter p_objWriter) {
@@ -284,17 +262,7 @@ namespace Welririx.UI.Web.Controls {
 		public AutoLayoutStyle LayoutStyle { get; set; }
 		public bool FollowsBottomEdge { get; set; }
 
-		internal override void SaveState(Dictionary<string, object> p_objState) {
-			base.SaveState(p_objState);
-			p_objState["Title"] = Title;
-			p_objState["IconUrl"] = IconUrl;
-		}
-
-		internal override void LoadState(Dictionary<string, object> p_objState) {
-			base.LoadState(p_objState);
-			Title = (string)p_objState["Title"];
-			IconUrl = (string)p_objState["IconUrl"];
-		}
+		internal override string[] Kept { get { return new string[] { "Visible", "Enabled", "Title", "IconUrl" }; } }
 
 		protected override void Render(HtmlTextWriter p_objWriter) {
 			p_objWriter.Write("<fieldset id=\"" + ClientID + "\">");
@@ -387,17 +355,7 @@ namespace Welririx.UI.Web.Controls {
 		public string OpenApplet { get; set; }
 		public bool Selectable { get; set; }
 
-		internal override void SaveState(Dictionary<string, object> p_objState) {
-			base.SaveState(p_objState);
-			p_objState["OrderIndexColumn"] = OrderIndexColumn;
-			p_objState["SortColumn"] = SortColumn;
-		}
-
-		internal override void LoadState(Dictionary<string, object> p_objState) {
-			base.LoadState(p_objState);
-			OrderIndexColumn = (string)p_objState["OrderIndexColumn"];
-			SortColumn = (string)p_objState["SortColumn"];
-		}
+		internal override string[] Kept { get { return new string[] { "Visible", "Enabled", "OrderIndexColumn", "SortColumn" }; } }
 
 		internal GridState State {
 			get {
