@@ -14,16 +14,12 @@ namespace Welririx.Core {
 	/// <summary>Outcome of a call: a success unless an Error or Critical part was added.</summary>
 	public class Result {
 		private readonly List<Result> m_parts = new List<Result>();
-		public object Source { get; private set; }
-		public long Code { get; private set; }
 		public ResultSeverity Severity { get; private set; }
 		public string Message { get; private set; }
 
 		private Result() { }
 
 		public Result(object source, long code, ResultSeverity severity, string message) {
-			Source = source;
-			Code = code;
 			Severity = severity;
 			Message = message;
 			m_parts.Add(this);

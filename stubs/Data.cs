@@ -14,13 +14,11 @@ namespace Welririx.Core.Data {
 
 	/// <summary>One search condition on "Table.Column".</summary>
 	public class IDOperativeByCommonID {
-		public string Family { get; private set; }
 		public string CommonID { get; private set; }
 		public ComparisonOperator Operator { get; private set; }
 		public object Value { get; private set; }
 
 		public IDOperativeByCommonID(string family, string commonID, ComparisonOperator op, object value) {
-			Family = family;
 			CommonID = commonID;
 			Operator = op;
 			Value = value;

@@ -1,1 +1,0 @@
-<%@ Control Language="C#" %>
