@@ -127,7 +127,7 @@ namespace Welririx.UI.Web.Controls {
 				+ (IsEnabled ? "" : " disabled=\"disabled\"") + (focus ? " autofocus=\"autofocus\"" : "") + (ToolTip.Length > 0 ? " title=\"" + HttpUtility.HtmlAttributeEncode(ToolTip) + "\"" : "") + "/>");
 			if(!string.IsNullOrEmpty(PopupEvent)) p_objWriter.Write(ActionButton("pop", "", "..."));
 			if(!string.IsNullOrEmpty(TextChangeEvent)) p_objWriter.Write(ActionButton("chg", "", "Check"));
-			if(Message != null) p_objWriter.Write(" <span class=\"validation\" style=\"color:red\">" + HttpUtility.HtmlEncode(Message) + "</span>");
+			if(Message != null) p_objWriter.Write(" <span class=\"validation\" style=\"color:red\">" + HttpUtility.HtmlEncode(Message) + "</span> ");
 			p_objWriter.Write(string.IsNullOrEmpty(Caption) ? "</span>" : "</div>");
 		}
 	}
