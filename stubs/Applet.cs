@@ -356,15 +356,16 @@ namespace Welririx.UI.Web {
 			return result;
 		}
 
-		public virtual Result InfoNextButtonClicked(object p_objKey, bool p_bIsWinClosed) {
+		/// <summary>Next and Previous: the update rule for the record shown, then the record with the new key.</summary>
+		private Result Walk(object p_objKey) {
 			Result result = DefaultUpdateRule();
 			if(result.IsSuccess) result += LoadInfoComponent(p_objKey);
 			return result;
 		}
 
-		public virtual Result InfoPreviousButtonClicked(object p_objKey, bool p_bIsWinClosed) {
-			return InfoNextButtonClicked(p_objKey, p_bIsWinClosed);
-		}
+		public virtual Result InfoNextButtonClicked(object p_objKey, bool p_bIsWinClosed) { return Walk(p_objKey); }
+
+		public virtual Result InfoPreviousButtonClicked(object p_objKey, bool p_bIsWinClosed) { return Walk(p_objKey); }
 
 		/// <summary>Reloads the component and enables the view's edit boxes.</summary>
 		public virtual Result InfoEditButtonClicked(string p_sEditID) {
