@@ -1238,7 +1238,7 @@ namespace Welririx.Billing
                     sMaxQuantity = Converter.CastToString(objGarbageItem.MaximumQuantity) == "0" ? "9999" : Converter.CastToString(objGarbageItem.MaximumQuantity);
                     string sMinQuantity = Converter.CastToString(objGarbageItem.MinimumQuantity);
                     const int iDEFAULTADDRESSTEMPLATESERVICEKEY = 1;
-                    const string bindingPathGarbageItemValue = "AddressTemplateQtyItem.QuantityAtAddress";
+                    const string bindingPathGarbageItemValue = "AddressTemplateGarbageItem.QuantityAtAddress";
                     // An existing service reads the stored quantity, adding an empty item if none
                     // is stored. A new service shows the item's DefaultQuantity and adds a fresh
                     // item to the field so that the save loop finds it.
