@@ -97,7 +97,7 @@ namespace Welririx.Billing
 		/// <returns></returns>
 		override public Result PerformSearch()
 		{
-			Result result		= Result.Success;;
+			Result result		= Result.Success;
 			DBOperativeCollection dbOperativeCollection = new DBOperativeCollection();
 			
 			// Every search adds AddressTemplateKey > 1 on top of the form criteria, so templates
@@ -163,7 +163,7 @@ namespace Welririx.Billing
 				// Welririx Button.
 				foreach (Welririx.UI.Web.Controls.Button btnnav in navBar.Controls)
 				{
-					if (btnnav.ID.ToString().Equals("SearchSelectButton"))
+					if (btnnav.ID.Equals("SearchSelectButton"))
 					{
 						btnnav.Visible = false;
 					}
@@ -174,7 +174,7 @@ namespace Welririx.Billing
 				// A missing nav bar is reported as a critical result instead of throwing.
 				result += new Result(
 					this,
-					(long)AddressTemplateLookupApplet.ResultCodesApplet.NOTFOUNDControl,
+					AddressTemplateLookupApplet.ResultCodesApplet.NOTFOUNDControl,
 					ResultSeverity.Critical,
 					ServerApplication.Strings.LoadLocalString("SetNavigationBarButtonsNavBarCoundNotBeReferenced", this));
 			}

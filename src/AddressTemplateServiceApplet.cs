@@ -91,12 +91,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateService object in SetDefaultValues().");
+                    oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateService object in SetDefaultValues().");
                 }
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to execute SetDefaultValues().");
+                oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to execute SetDefaultValues().");
             }
 
             return oResult;
@@ -152,13 +152,13 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in InitView().");
+                    oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in InitView().");
                 }
 
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to open modal window in InitView().");
+                oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to open modal window in InitView().");
             }
 			
             return oResult;
@@ -272,7 +272,7 @@ namespace Welririx.Billing
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in OnClickLoadOrEditServiceDefinition().");
+                oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in OnClickLoadOrEditServiceDefinition().");
             }
 
             return oResult;
@@ -286,7 +286,7 @@ namespace Welririx.Billing
 
             if (!oResult.IsSuccess)
             {
-                oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnClickPopupServiceDefinition().");
+                oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnClickPopupServiceDefinition().");
             }
            
             return oResult;
@@ -356,7 +356,7 @@ namespace Welririx.Billing
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in OnSaveAddressTemplateService().");
+                oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in OnSaveAddressTemplateService().");
             }
 
             return oResult;
@@ -380,12 +380,12 @@ namespace Welririx.Billing
 
                     if (!oResult.IsSuccess)
                     {
-                        oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load ServiceOption in OnSelectServiceDefinition().");
+                        oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load ServiceOption in OnSelectServiceDefinition().");
                     }
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object ServiceOption in Complist in OnSelectServiceDefinition().");
+                    oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object ServiceOption in Complist in OnSelectServiceDefinition().");
                 }
             }
 
@@ -402,7 +402,7 @@ namespace Welririx.Billing
 
             if (!oResult.IsSuccess)
             {
-                oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField1().");
+                oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField1().");
             }
 
             return oResult;
@@ -418,7 +418,7 @@ namespace Welririx.Billing
 
             if (!oResult.IsSuccess)
             {
-                oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField2().");
+                oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField2().");
             }
 
             return oResult;
@@ -434,7 +434,7 @@ namespace Welririx.Billing
 
             if (!oResult.IsSuccess)
             {
-                oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField3().");
+                oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to perform operation in OnTextChangeServiceField3().");
             }
 
             return oResult;
@@ -546,7 +546,7 @@ namespace Welririx.Billing
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService from CompList in CreateServiceField().");
+                oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService from CompList in CreateServiceField().");
             }
 
             return oResult;
@@ -654,7 +654,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateGarbageItem object in GetAddressTemplateGarbageItemValue().");
+                    oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateGarbageItem object in GetAddressTemplateGarbageItemValue().");
                 }
             }
             return oResult;
@@ -694,7 +694,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateQtyItem object in GetAddressTemplateQuantityItemValue().");
+                        oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateQtyItem object in GetAddressTemplateQuantityItemValue().");
                     }
                 }
             }
@@ -737,12 +737,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load GarbageItems in GetLengthForGarbageField().");
+                        oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load GarbageItems in GetLengthForGarbageField().");
                     }
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create GarbageItemCollection object in GetLengthForGarbageField().");
+                    oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create GarbageItemCollection object in GetLengthForGarbageField().");
                 }
             }
 
@@ -783,12 +783,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load QuantityItems in GetLengthForQuantityField().");
+                        oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load QuantityItems in GetLengthForQuantityField().");
                     }
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create QuantityItemCollection object in GetLengthForQuantityField().");
+                    oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create QuantityItemCollection object in GetLengthForQuantityField().");
                 }
             }
 
@@ -936,13 +936,13 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                oResult += new Result(this, (long)AppletResultCodes.NULLControl, ResultSeverity.Error, "Unable to find Lable control named lblLoadOrEditService in RenderAddressTemplateService().");
+                                oResult += new Result(this, AppletResultCodes.NULLControl, ResultSeverity.Error, "Unable to find Lable control named lblLoadOrEditService in RenderAddressTemplateService().");
                             }
                         }
                     }
                     else
                     {
-                        oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load AddressTemplateService in RenderAddressTemplateService().");
+                        oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load AddressTemplateService in RenderAddressTemplateService().");
                     }
                 }
                 else
@@ -956,7 +956,7 @@ namespace Welririx.Billing
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in RenderAddressTemplateService().");
+                oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in RenderAddressTemplateService().");
             }
 
             return oResult;
@@ -1053,12 +1053,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to Load GarbageItems in RenderGarbageField().");
+                        oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to Load GarbageItems in RenderGarbageField().");
                     }
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create GarbageItemCollection object in RenderGarbageField().");
+                    oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create GarbageItemCollection object in RenderGarbageField().");
                 }
             }
 
@@ -1105,13 +1105,13 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                oResult += new Result(this, (long)AppletResultCodes.NULLControl, ResultSeverity.Error, "Null control gaGarbageQuantityField in RenderGarbageFieldsSection().");
+                                oResult += new Result(this, AppletResultCodes.NULLControl, ResultSeverity.Error, "Null control gaGarbageQuantityField in RenderGarbageFieldsSection().");
                             }
 
                         }
                         else
                         {
-                            oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to Swap AddressTemplateQuantityItem.ascx page in RenderGarbageFieldsSection().");
+                            oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to Swap AddressTemplateQuantityItem.ascx page in RenderGarbageFieldsSection().");
                         }
                     }
                     else
@@ -1126,12 +1126,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load GarbageFields in RenderGarbageFieldsSection().");
+                    oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load GarbageFields in RenderGarbageFieldsSection().");
                 }
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create GarbageFields object in RenderGarbageFieldsSection().");
+                oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create GarbageFields object in RenderGarbageFieldsSection().");
             }
 
             return oResult;
@@ -1156,7 +1156,7 @@ namespace Welririx.Billing
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateGarbageFieldobject in RenderGarbageitem().");
+                oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateGarbageFieldobject in RenderGarbageitem().");
             }
 
             if (oResult.IsSuccess)
@@ -1250,12 +1250,12 @@ namespace Welririx.Billing
 
                         if (oResult.IsSuccess)
                         {
-                            oResult += p_dgAddrTmpltServices.AddEditBox("ebGarbageItemQtyAtAddress" + sGarbageItemKey, Converter.CastToString(iGarbageItemValue), false, 4, m_ADDRESSTEMPLATEGARBAGEITEMMoniker, bindingPathGarbageItemValue, EditBox.TextFormats.Integer, true, true, 50, sMaxQuantity, sMinQuantity, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, 1, false, (short)0, iGarbageItemRowCounter, p_iGarbageItemCtrlRowPosition);
+                            oResult += p_dgAddrTmpltServices.AddEditBox("ebGarbageItemQtyAtAddress" + sGarbageItemKey, Converter.CastToString(iGarbageItemValue), false, 4, m_ADDRESSTEMPLATEGARBAGEITEMMoniker, bindingPathGarbageItemValue, EditBox.TextFormats.Integer, true, true, 50, sMaxQuantity, sMinQuantity, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, 1, false, NullDefault.ShortDefault, iGarbageItemRowCounter, p_iGarbageItemCtrlRowPosition);
                         }
                     }
                     else
                     {
-                        oResult += p_dgAddrTmpltServices.AddEditBox("ebGarbageItemQtyAtAddress" + sGarbageItemKey, Converter.CastToString(objGarbageItem.DefaultQuantity), false, 4, m_ADDRESSTEMPLATEGARBAGEITEMMoniker, bindingPathGarbageItemValue, EditBox.TextFormats.Integer, true, true, 50, sMaxQuantity, sMinQuantity, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, 1, false, (short)0, iGarbageItemRowCounter, p_iGarbageItemCtrlRowPosition);
+                        oResult += p_dgAddrTmpltServices.AddEditBox("ebGarbageItemQtyAtAddress" + sGarbageItemKey, Converter.CastToString(objGarbageItem.DefaultQuantity), false, 4, m_ADDRESSTEMPLATEGARBAGEITEMMoniker, bindingPathGarbageItemValue, EditBox.TextFormats.Integer, true, true, 50, sMaxQuantity, sMinQuantity, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, 1, false, NullDefault.ShortDefault, iGarbageItemRowCounter, p_iGarbageItemCtrlRowPosition);
 
                         //Set Value.
                         IAddressTemplateGarbageItem objAddressTemplateGarbageItem = NewComponent(m_ADDRESSTEMPLATEGARBAGEITEMMoniker, CurrentUser) as IAddressTemplateGarbageItem;
@@ -1334,12 +1334,12 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                oResult += new Result(this, (long)AppletResultCodes.NULLControl, ResultSeverity.Error, "Null Control gaGarbageQuantityField in RenderQtyFieldsSection().");
+                                oResult += new Result(this, AppletResultCodes.NULLControl, ResultSeverity.Error, "Null Control gaGarbageQuantityField in RenderQtyFieldsSection().");
                             }
                         }
                         else
                         {
-                            oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to swap AddressTemplateQuantityItem.ascx page in RenderQtyFieldsSection().");
+                            oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to swap AddressTemplateQuantityItem.ascx page in RenderQtyFieldsSection().");
                         }
                     }
                     else
@@ -1353,12 +1353,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load Quantity Fields in RenderQtyFieldsSection().");
+                    oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load Quantity Fields in RenderQtyFieldsSection().");
                 }
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create QuantityFieldCollection objrct in RenderQtyFieldsSection().");
+                oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create QuantityFieldCollection objrct in RenderQtyFieldsSection().");
             }
 
             return oResult;
@@ -1399,7 +1399,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        oResult += p_dgAddrTmpltServices.AddLabel("lblQtyField" + sQtyFieldKey, objQuantityField.Title + FIGURESAPER + objQuantityField.Description, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.Right, false, 0, objQuantityField.Title + FIGURESAPER + objQuantityField.Description, true);
+                        oResult += p_dgAddrTmpltServices.AddLabel("lblQtyField" + sQtyFieldKey, objQuantityField.Title + FIGURESAPER + objQuantityField.Description, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.Right, false, NullDefault.IntDefault, objQuantityField.Title + FIGURESAPER + objQuantityField.Description, true);
                     }
                 }
 
@@ -1427,12 +1427,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load QuantityItems in RenderQuantityField().");
+                        oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load QuantityItems in RenderQuantityField().");
                     }
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create QuantityItemCollection object in RenderQuantityField().");
+                    oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create QuantityItemCollection object in RenderQuantityField().");
                 }
             }
             return oResult;
@@ -1449,7 +1449,7 @@ namespace Welririx.Billing
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateQtyField in RenderQuantityItems().");
+                oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateQtyField in RenderQuantityItems().");
             }
 
             if (oResult.IsSuccess)
@@ -1472,7 +1472,7 @@ namespace Welririx.Billing
                         //-- Set the parent of labels and edit boxes to the 'Parent' text template.
                         p_dgAddrTmpltServices.SetParent("ttQtyItem" + sQtyItemKey);
 
-                        oResult += p_dgAddrTmpltServices.AddLabel("lblQtyItem" + sQtyItemKey, objQuantityItem.Title, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.Right, false, 0, objQuantityItem.Title, true);
+                        oResult += p_dgAddrTmpltServices.AddLabel("lblQtyItem" + sQtyItemKey, objQuantityItem.Title, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.Right, false, NullDefault.IntDefault, objQuantityItem.Title, true);
                     }
 
                     p_dgAddrTmpltServices.SetParent("gaQtyField" + p_sQtyFieldKey);
@@ -1491,12 +1491,12 @@ namespace Welririx.Billing
 
                         if (oResult.IsSuccess)
                         {
-                            oResult += p_dgAddrTmpltServices.AddEditBox("ebQtyItemAtAddress" + sQtyItemKey, Converter.CastToString(iQtyItemValue), false, 4, m_ADDRESSTEMPLATEQUANTITYITEMMoniker, bindingPathQtyItemValue, EditBox.TextFormats.Integer, true, true, 50, sMaxQuantity, sMinQuantity, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, objQuantityItem.Title + "-" + objQuantityItem.Description, 1, false, (short)0, iQtyItemRowCounter, p_iQtyItemCtrlRowPosition);
+                            oResult += p_dgAddrTmpltServices.AddEditBox("ebQtyItemAtAddress" + sQtyItemKey, Converter.CastToString(iQtyItemValue), false, 4, m_ADDRESSTEMPLATEQUANTITYITEMMoniker, bindingPathQtyItemValue, EditBox.TextFormats.Integer, true, true, 50, sMaxQuantity, sMinQuantity, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, objQuantityItem.Title + "-" + objQuantityItem.Description, 1, false, NullDefault.ShortDefault, iQtyItemRowCounter, p_iQtyItemCtrlRowPosition);
                         }
                     }
                     else
                     {
-                        oResult += p_dgAddrTmpltServices.AddEditBox("ebQtyItemAtAddress" + sQtyItemKey, Converter.CastToString(objQuantityItem.DefaultQuantity), false, 4, m_ADDRESSTEMPLATEQUANTITYITEMMoniker, bindingPathQtyItemValue, EditBox.TextFormats.Integer, true, true, 50, sMaxQuantity, sMinQuantity, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, objQuantityItem.Title + "-" + objQuantityItem.Description, 1, false, (short)0, iQtyItemRowCounter, p_iQtyItemCtrlRowPosition);
+                        oResult += p_dgAddrTmpltServices.AddEditBox("ebQtyItemAtAddress" + sQtyItemKey, Converter.CastToString(objQuantityItem.DefaultQuantity), false, 4, m_ADDRESSTEMPLATEQUANTITYITEMMoniker, bindingPathQtyItemValue, EditBox.TextFormats.Integer, true, true, 50, sMaxQuantity, sMinQuantity, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, objQuantityItem.Title + "-" + objQuantityItem.Description, 1, false, NullDefault.ShortDefault, iQtyItemRowCounter, p_iQtyItemCtrlRowPosition);
 
                         //Set Value.
                         IAddressTemplateQtyItem objAddressTemplateQtyItem = NewComponent(m_ADDRESSTEMPLATEQUANTITYITEMMoniker, CurrentUser) as IAddressTemplateQtyItem;
@@ -1555,7 +1555,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.NULLControl, ResultSeverity.Error, "Null Control gaServiceField in CreateServiceField().");
+                    oResult += new Result(this, AppletResultCodes.NULLControl, ResultSeverity.Error, "Null Control gaServiceField in CreateServiceField().");
                 }
             }
 
@@ -1898,12 +1898,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load Address Template Services in ValidateExistingAddTempServices().");
+                    oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load Address Template Services in ValidateExistingAddTempServices().");
                 }
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateServiceCollection component in ValidateExistingAddTempServices().");
+                oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create AddressTemplateServiceCollection component in ValidateExistingAddTempServices().");
             }
             return oResult;
         }
@@ -1983,12 +1983,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to Load ServiceOptions in ValidateServiceDefinition().");
+                    oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to Load ServiceOptions in ValidateServiceDefinition().");
                 }
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create ServiceOptionsCollection object in ValidateServiceDefinition().");
+                oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create ServiceOptionsCollection object in ValidateServiceDefinition().");
             }
             return oResult;
         }
@@ -2038,7 +2038,7 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load ServiceFieldValues in ValidateServiceFieldValues().");
+                            oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load ServiceFieldValues in ValidateServiceFieldValues().");
                         }
 
                         if (oResult.IsSuccess && !bValidValue)
@@ -2050,7 +2050,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create ServiceFieldValues object in ValidateServiceFieldValues().");
+                        oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create ServiceFieldValues object in ValidateServiceFieldValues().");
                     }
                 }
                 else                        //-- Null Value.
@@ -2066,18 +2066,18 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            oResult += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to Load ServiceField in ValidateServiceFieldValues().");
+                            oResult += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to Load ServiceField in ValidateServiceFieldValues().");
                         }
                     }
                     else
                     {
-                        oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create ServiceField object in ValidateServiceFieldValues().");
+                        oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Unable to create ServiceField object in ValidateServiceFieldValues().");
                     }
                 }
             }
             else
             {
-                oResult += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in ValidateServiceFieldValues().");
+                oResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object AddressTemplateService in CompList in ValidateServiceFieldValues().");
             }
 
             return oResult;
