@@ -240,10 +240,8 @@ namespace Welririx.Billing
                                     }
                                     if (oResult.IsSuccess)
                                     {
-                                        // The name DisableServiceDefEditBoxes is misleading: the
-                                        // argument is applied directly as Enabled, so false
-                                        // disables the Service, District and Account Class boxes.
-                                        oResult += DisableServiceDefEditBoxes(false);
+                                        // False disables the Service, District and Account Class boxes.
+                                        oResult += EnableServiceDefEditBoxes(false);
                                     }
                                 }
                             }
@@ -265,7 +263,7 @@ namespace Welririx.Billing
 
                         if (oResult.IsSuccess)
                         {
-                            oResult += DisableServiceDefEditBoxes(true);
+                            oResult += EnableServiceDefEditBoxes(true);
                         }
                     }
                 }
@@ -552,7 +550,7 @@ namespace Welririx.Billing
             return oResult;
         }
 
-        private Result DisableServiceDefEditBoxes(bool p_bIsEnabled)
+        private Result EnableServiceDefEditBoxes(bool p_bIsEnabled)
         {
             Result oResult = Result.Success;
 
@@ -908,7 +906,7 @@ namespace Welririx.Billing
                     oResult += objAddressTemplateService.LoadByKey();
                     if (oResult.IsSuccess)
                     {
-                        oResult += DisableServiceDefEditBoxes(false);
+                        oResult += EnableServiceDefEditBoxes(false);
 
                         if (oResult.IsSuccess)
                         {

@@ -740,7 +740,7 @@ namespace Welririx.Billing {
                             if(l_lResult.IsSuccess) {
                                 // Passing false disables every edit box in the template group, so
                                 // an opened template is read-only until edit is clicked.
-                                l_lResult += this.DisableEditBoxControls(false);
+                                l_lResult += this.EnableEditBoxControls(false);
 
                             }
                             if(l_lResult.IsSuccess) {
@@ -969,7 +969,7 @@ namespace Welririx.Billing {
         /// <param name="p_bIsEnabled">If the the edit box controls are enabled then pass true else false.</param>
         /// <returns>Standard Result struct</returns>
         [ReqRetVal]      
-        private Result DisableEditBoxControls(Boolean p_bIsEnabled) {
+        private Result EnableEditBoxControls(Boolean p_bIsEnabled) {
             Result l_lResult = Result.Success;
             GroupArea l_objAddressTemplateGroupArea = this.FindControl(m_ADDRESSTEMPLATEGroupArea) as GroupArea;
             if(l_objAddressTemplateGroupArea != null) {
