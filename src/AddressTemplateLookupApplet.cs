@@ -138,10 +138,10 @@ namespace Welririx.Billing
 				if (gridState != null)
 				{
 					// Only the first selected row is used, and at least one row must be selected.
-					GridState.GridRow rowNames = (GridState.GridRow) gridState.SelectedRows[0];
-					string nodeValue  = Converter.CastToString(rowNames.Cells["AddressTemplate.TemplateID"].Value);
+					GridState.GridRow selectedRow = (GridState.GridRow) gridState.SelectedRows[0];
+					string templateID  = Converter.CastToString(selectedRow.Cells["AddressTemplate.TemplateID"].Value);
 					// Writes the chosen ID into the control named by VContext.SourceID.
-					result += base.SetControlValue(base.VContext.SourceID, nodeValue);
+					result += base.SetControlValue(base.VContext.SourceID, templateID);
 				}
             }
 			return result;

@@ -1089,8 +1089,8 @@ namespace Welririx.Billing
                                 objGaGarbageQtyField.IconUrl = @"Billing\Setup\AddressTemplate\32x32_AddressTemplateGarbageFields.gif";
                                 objGaGarbageQtyField.Controls.Clear();
 
-                                DynamicGUI dgAddrTmpltQuantityFields = new DynamicGUI(objGaGarbageQtyField);
-                                dgAddrTmpltQuantityFields.SetToDefaultParent();
+                                DynamicGUI dgAddrTmpltGarbageFields = new DynamicGUI(objGaGarbageQtyField);
+                                dgAddrTmpltGarbageFields.SetToDefaultParent();
                                 if (oResult.IsSuccess)
                                 {
                                     oResult += GetLengthForGarbageField(objGarbageFields, ref iGarbageFieldLength, ref iGarbageItemLength);
@@ -1098,7 +1098,7 @@ namespace Welririx.Billing
 
                                 if (oResult.IsSuccess)
                                 {
-                                    oResult += RenderGarbageField(dgAddrTmpltQuantityFields, objGarbageFields, iGarbageFieldLength, iGarbageItemLength, p_objAddressTemplateService);
+                                    oResult += RenderGarbageField(dgAddrTmpltGarbageFields, objGarbageFields, iGarbageFieldLength, iGarbageItemLength, p_objAddressTemplateService);
                                 }
                             }
                             else
@@ -1311,7 +1311,7 @@ namespace Welririx.Billing
                             GroupArea objGaQuantityField = FindControl("gaGarbageQuantityField") as GroupArea;
                             if (objGaQuantityField != null)
                             {
-                                int iServiceFieldTitleLength = NullDefault.IntDefault;
+                                int iQtyFieldCtrlRowPosition = NullDefault.IntDefault;
                                 int iQtyFieldLength = NullDefault.IntDefault;
                                 int iQtyItemLength = NullDefault.IntDefault;
 
@@ -1325,9 +1325,8 @@ namespace Welririx.Billing
                                 oResult += GetLengthForQuantityField(objQuantityFields, ref iQtyFieldLength, ref iQtyItemLength);
                                 if (oResult.IsSuccess)
                                 {
-                                    // The row position passed is the title length of 0, so every
-                                    // quantity field title starts at row position 0.
-                                    oResult += RenderQuantityField(dgAddTempQtyFields, objQuantityFields, iQtyFieldLength, iServiceFieldTitleLength, iQtyItemLength, p_objAddressTemplateService);
+                                    // Every quantity field title starts at row position 0.
+                                    oResult += RenderQuantityField(dgAddTempQtyFields, objQuantityFields, iQtyFieldLength, iQtyFieldCtrlRowPosition, iQtyItemLength, p_objAddressTemplateService);
                                 }
                             }
                             else
@@ -1874,10 +1873,10 @@ namespace Welririx.Billing
             return oResult;
         }
 
-        private Result ValidateExistingAddTempServices(int p_iServiceOptionKey, int p_iAddressTemplateKey, ref bool bIsServiceAlreadyExists)
+        private Result ValidateExistingAddTempServices(int p_iServiceOptionKey, int p_iAddressTemplateKey, ref bool p_bIsServiceAlreadyExists)
         {
             Result oResult = Result.Success;
-            bIsServiceAlreadyExists = false;
+            p_bIsServiceAlreadyExists = false;
             IAddressTemplateServiceCollection objAddressTemplateServices = NewComponent(m_ADDRESSTEMPLATESERVICESMoniker, CurrentUser) as IAddressTemplateServiceCollection;
             if (objAddressTemplateServices != null)
             {
@@ -1889,7 +1888,7 @@ namespace Welririx.Billing
                     {
                         if (objAddressTemplateService.ServiceOptions.ServiceOptionsKey == p_iServiceOptionKey)
                         {
-                            bIsServiceAlreadyExists = true;
+                            p_bIsServiceAlreadyExists = true;
                             break;
                         }
                     }

@@ -485,21 +485,21 @@ namespace Welririx.Billing {
         /// <summary>
         /// Get the address template service collection from the address template service grid datasource.
         /// </summary>
-        /// <param name="objAddressTemplateServices"> The address template service collection.</param>
+        /// <param name="p_objAddressTemplateServices"> The address template service collection.</param>
         /// <returns>Standard Result struct</returns>
         private Result GetAddressTemplateServiceGridDataSource
-            (out IAddressTemplateServiceCollection objAddressTemplateServices) {
+            (out IAddressTemplateServiceCollection p_objAddressTemplateServices) {
             Result l_lResult = Result.Success;
 
             // Cleared first so callers see null whenever the grid state is missing or its data
             // source is not a service collection.
-            objAddressTemplateServices = null;
+            p_objAddressTemplateServices = null;
             GridState l_objGridState =
                 this.GetControlValueContaining(this.GetDecoratedName(m_ADDRTMPLTSERVICESGrid)) as GridState;
             if(l_objGridState != null) {
                 // If the data source is of another type, this yields null while the result stays a
                 // success, so callers must check for null themselves.
-                objAddressTemplateServices = l_objGridState.DataSource as IAddressTemplateServiceCollection;
+                p_objAddressTemplateServices = l_objGridState.DataSource as IAddressTemplateServiceCollection;
             }
             else {
                 l_lResult += new Result(this
@@ -831,25 +831,25 @@ namespace Welririx.Billing {
                 // The item at the starting index is replaced. Refresh, Cancel and Save are then
                 // inserted at that index and the next two, in that order.
                 l_objNavBar.Items.RemoveAt(l_iIndex);
-                Button l_objRefreshButton = new Button();
-                if(l_objRefreshButton != null) {
-                    l_objRefreshButton.PredefinedType = Button.PredefinedButtons.Refresh;
-                    l_objNavBar.Items.AddButtonAt(l_iIndex, l_objRefreshButton);
+                Button l_objButton = new Button();
+                if(l_objButton != null) {
+                    l_objButton.PredefinedType = Button.PredefinedButtons.Refresh;
+                    l_objNavBar.Items.AddButtonAt(l_iIndex, l_objButton);
                 }
-                l_objRefreshButton = new Button();
-                if(l_objRefreshButton != null) {
-                    l_objRefreshButton.PredefinedType = Button.PredefinedButtons.Cancel;
-                    l_objNavBar.Items.AddButtonAt(++l_iIndex, l_objRefreshButton);
+                l_objButton = new Button();
+                if(l_objButton != null) {
+                    l_objButton.PredefinedType = Button.PredefinedButtons.Cancel;
+                    l_objNavBar.Items.AddButtonAt(++l_iIndex, l_objButton);
                 }
-                l_objRefreshButton = new Button();
-                if(l_objRefreshButton != null) {
-                    l_objRefreshButton.PredefinedType = Button.PredefinedButtons.Save;
+                l_objButton = new Button();
+                if(l_objButton != null) {
+                    l_objButton.PredefinedType = Button.PredefinedButtons.Save;
                     // Save validates the page controls before the save handler runs.
-                    l_objRefreshButton.ValidatesPageControls = true;
+                    l_objButton.ValidatesPageControls = true;
                     // Save stays visible but is disabled when the user lacks this access.
                     if(!this.CurrentUser.HasAccess(0))
-                        l_objRefreshButton.Enabled = false;
-                    l_objNavBar.Items.AddButtonAt(++l_iIndex, l_objRefreshButton);
+                        l_objButton.Enabled = false;
+                    l_objNavBar.Items.AddButtonAt(++l_iIndex, l_objButton);
                 }
             }
             else {
@@ -1011,13 +1011,13 @@ namespace Welririx.Billing {
         {
             Result l_lResult = Result.Success;
             // The message ID is the fallback text, used when no string table is available.
-            string p_sMessage = p_sMsgId;
+            string l_sMessage = p_sMsgId;
             if (ServerApplication.Strings != null)
             {
-                l_lResult += base.LoadLocalString(ref p_sMessage, p_sMsgId);
+                l_lResult += base.LoadLocalString(ref l_sMessage, p_sMsgId);
             }
             // This is the how to set a validation error messsage... it makes error UI come out for a field
-            l_lResult = this.Page.AddCommand(new CmdSetValidationMsg(m_TEMPLATEIDEditBox, p_sMessage));
+            l_lResult = this.Page.AddCommand(new CmdSetValidationMsg(m_TEMPLATEIDEditBox, l_sMessage));
             return l_lResult;
         }
         #endregion // End of Methods
