@@ -703,16 +703,16 @@ namespace Welririx.Billing
         {
             Result oResult = Result.Success;
 
-            const string FIGURESAPER = " - ";
+            const string SEPARATOR = " - ";
             foreach (IGarbageField objGarbageField in p_objGarbageFields)
             {
                 // A field's width grows only when "Title - Description" is longer than the current
                 // width, and 20 is then added for the bullet image.
-                if ((objGarbageField.Title.Length + FIGURESAPER.Length + objGarbageField.Description.Length) > p_iGarbageFieldLength)
+                if ((objGarbageField.Title.Length + SEPARATOR.Length + objGarbageField.Description.Length) > p_iGarbageFieldLength)
                 {
                     const int BULLETCONTENTLENGTH = 20;
 
-                    p_iGarbageFieldLength = objGarbageField.Title.Length + FIGURESAPER.Length + objGarbageField.Description.Length + BULLETCONTENTLENGTH;
+                    p_iGarbageFieldLength = objGarbageField.Title.Length + SEPARATOR.Length + objGarbageField.Description.Length + BULLETCONTENTLENGTH;
                 }
 
                 IGarbageItemCollection objGarbageItems = NewComponent(m_GARBAGEITEMSMoniker, CurrentUser) as IGarbageItemCollection;
@@ -751,14 +751,14 @@ namespace Welririx.Billing
         {
             Result oResult = Result.Success;
 
-            const string FIGURESAPER = " - ";
+            const string SEPARATOR = " - ";
             foreach (IQuantityField objQuantityField in p_objQuantityFields)
             {
-                if ((objQuantityField.Title.Length + FIGURESAPER.Length + objQuantityField.Description.Length) > p_iQtyFieldLength)
+                if ((objQuantityField.Title.Length + SEPARATOR.Length + objQuantityField.Description.Length) > p_iQtyFieldLength)
                 {
                     const int EXTRALENGHT = 3;
 
-                    p_iQtyFieldLength = objQuantityField.Title.Length + FIGURESAPER.Length + objQuantityField.Description.Length + EXTRALENGHT;
+                    p_iQtyFieldLength = objQuantityField.Title.Length + SEPARATOR.Length + objQuantityField.Description.Length + EXTRALENGHT;
                 }
 
                 IQuantityItemCollection objQuantityItems = NewComponent(m_QUANTITYITEMSMoniker, CurrentUser) as IQuantityItemCollection;
@@ -773,7 +773,7 @@ namespace Welririx.Billing
                         {
                             // The item width is the title length plus 5. A title only counts when
                             // its length plus 3 is greater than the current width.
-                            if ((objQuantityItem.Title.Length + FIGURESAPER.Length) > p_iQtyItemLength)
+                            if ((objQuantityItem.Title.Length + SEPARATOR.Length) > p_iQtyItemLength)
                             {
                                 p_iQtyItemLength = objQuantityItem.Title.Length + EXTRALENGHT;
                             }
@@ -995,14 +995,14 @@ namespace Welririx.Billing
                     //-- Set the parent of labels and edit boxes to the 'Parent' text template.
                     p_dgAddrTmpltServices.SetParent("ttGarbageField" + sGarbageFieldKey);
 
-                    const string FIGURESAPER = " - ";
+                    const string SEPARATOR = " - ";
                     if ((objGarbageField.Description).Equals(NullDefault.StringDefault))
                     {
                         oResult += p_dgAddrTmpltServices.AddLabel("lblGarbageField" + sGarbageFieldKey, objGarbageField.Title, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.Right, false, NullDefault.IntDefault, objGarbageField.Title, true);
                     }
                     else
                     {
-                        oResult += p_dgAddrTmpltServices.AddLabel("lblGarbageField" + sGarbageFieldKey, objGarbageField.Title + FIGURESAPER + objGarbageField.Description, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.Right, false, NullDefault.IntDefault, objGarbageField.Title + FIGURESAPER + objGarbageField.Description, true);
+                        oResult += p_dgAddrTmpltServices.AddLabel("lblGarbageField" + sGarbageFieldKey, objGarbageField.Title + SEPARATOR + objGarbageField.Description, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.Right, false, NullDefault.IntDefault, objGarbageField.Title + SEPARATOR + objGarbageField.Description, true);
                     }
                 }
 
@@ -1027,20 +1027,20 @@ namespace Welririx.Billing
                     if (oResult.IsSuccess)
                     {
                         const string CONTENTS = "Contents";
-                        const string FIGURESAPER = " - ";
+                        const string SEPARATOR = " - ";
 
                         if (objGarbageItems.Count > 0)
                         {
                             const int PRINTCOLH2 = 2;
                             const int CONTENTCHARLEN = 9;
 
-                            oResult += p_dgAddrTmpltServices.AddTextTemplate("ttGarbageFieldContent" + sGarbageFieldKey, FORMAT, (CONTENTS.Length + FIGURESAPER.Length + objGarbageField.Contents.Length) * CONTENTCHARLEN, false, PRINTCOLH2, iFieldContentsCtrlPosition);
+                            oResult += p_dgAddrTmpltServices.AddTextTemplate("ttGarbageFieldContent" + sGarbageFieldKey, FORMAT, (CONTENTS.Length + SEPARATOR.Length + objGarbageField.Contents.Length) * CONTENTCHARLEN, false, PRINTCOLH2, iFieldContentsCtrlPosition);
                             if (oResult.IsSuccess)
                             {
                                 //-- Set the parent of labels and edit boxes to the 'Parent' text template.
                                 p_dgAddrTmpltServices.SetParent("ttGarbageFieldContent" + sGarbageFieldKey);
 
-                                p_dgAddrTmpltServices.AddLabel("lblGarbageFieldContent" + sGarbageFieldKey, CONTENTS + FIGURESAPER + objGarbageField.Contents, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.Right, false, NullDefault.IntDefault, objGarbageField.Contents, true);
+                                p_dgAddrTmpltServices.AddLabel("lblGarbageFieldContent" + sGarbageFieldKey, CONTENTS + SEPARATOR + objGarbageField.Contents, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.Right, false, NullDefault.IntDefault, objGarbageField.Contents, true);
                             }
 
                             iFieldContentsCtrlPosition = iFieldContentsCtrlPosition + 1;
@@ -1189,12 +1189,12 @@ namespace Welririx.Billing
 
                 p_dgAddrTmpltServices.SetParent("gaGarbageField" + Converter.CastToString(p_objGarbageField.GarbageFieldKey));
 
-                const int MAX0FPICKUPS = 999; //Max of 3 digits.
+                const int MAXOFPICKUPS = 999; //Max of 3 digits.
                 const int NULLPICKUPKEY = 0;
                 if (oResult.IsSuccess)
                 {
                     const string bindingPathNoOfPickups = "AddressTemplateGarbageField.NumberOfPickups";
-                    oResult += p_dgAddrTmpltServices.AddEditBox("ebNumberOfPickups" + Converter.CastToString(objAddressTemplateGarbageField.GarbageField.GarbageFieldKey), Converter.CastToString(objAddressTemplateGarbageField.NumberOfPickups), false, 3, m_ADDRESSTEMPLATEGARBAGEFIELDMoniker, bindingPathNoOfPickups, EditBox.TextFormats.Integer, true, true, 50, MAX0FPICKUPS.ToString(), NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, NULLPICKUPKEY, false, NullDefault.ShortDefault, iGarbageItemRowCounter, p_iGarbageItemCtrlRowPosition);
+                    oResult += p_dgAddrTmpltServices.AddEditBox("ebNumberOfPickups" + Converter.CastToString(objAddressTemplateGarbageField.GarbageField.GarbageFieldKey), Converter.CastToString(objAddressTemplateGarbageField.NumberOfPickups), false, 3, m_ADDRESSTEMPLATEGARBAGEFIELDMoniker, bindingPathNoOfPickups, EditBox.TextFormats.Integer, true, true, 50, MAXOFPICKUPS.ToString(), NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, NullDefault.StringDefault, NULLPICKUPKEY, false, NullDefault.ShortDefault, iGarbageItemRowCounter, p_iGarbageItemCtrlRowPosition);
                 }
 
                 p_iGarbageItemCtrlRowPosition = p_iGarbageItemCtrlRowPosition + 1;
@@ -1389,14 +1389,14 @@ namespace Welririx.Billing
                     //-- Set the parent of labels and edit boxes to the 'Parent' text template.
                     p_dgAddrTmpltServices.SetParent("ttQtyField" + sQtyFieldKey);
 
-                    const string FIGURESAPER = " - ";
+                    const string SEPARATOR = " - ";
                     if ((objQuantityField.Description).Equals(NullDefault.StringDefault))
                     {
                         oResult += p_dgAddrTmpltServices.AddLabel("lblQtyField" + sQtyFieldKey, objQuantityField.Title, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.Right, false, NullDefault.IntDefault, objQuantityField.Title, true);
                     }
                     else
                     {
-                        oResult += p_dgAddrTmpltServices.AddLabel("lblQtyField" + sQtyFieldKey, objQuantityField.Title + FIGURESAPER + objQuantityField.Description, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.Right, false, NullDefault.IntDefault, objQuantityField.Title + FIGURESAPER + objQuantityField.Description, true);
+                        oResult += p_dgAddrTmpltServices.AddLabel("lblQtyField" + sQtyFieldKey, objQuantityField.Title + SEPARATOR + objQuantityField.Description, NullDefault.StringDefault, false, DynamicGUI.ControlAlignment.Right, false, NullDefault.IntDefault, objQuantityField.Title + SEPARATOR + objQuantityField.Description, true);
                     }
                 }
 
