@@ -59,6 +59,6 @@ namespace Welririx.Billing
 		{
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
-		#endregion HandlerMethod
+		#endregion Web Form Designer generated code
 	}
 }
