@@ -1720,13 +1720,12 @@ namespace Welririx.Billing
                     foreach (IAddressTemplateGarbageItem objAddressTemplateGarbageItem in objAddressTemplateGarbageField.AddressTemplateGarbageItems)
                     {
                         string sRange = Converter.CastToString(GetControlValueContaining("lblGarbageItemField" + objAddressTemplateGarbageItem.GarbageItem.GarbageItemKey));
-                        string[] saRange = new string[2];
                         // The range label text has the form "(min-max)", wrapped in font tags by
                         // RenderGarbageitem. Substring(1, Length - 2) drops the first and last
                         // characters and Split('-') takes min and max. This only works if the
                         // label value comes back without the font markup and neither bound is
                         // negative; a minus sign would add another split part.
-                        saRange = sRange.Substring(1, sRange.Length - 2).Split('-');
+                        string[] saRange = sRange.Substring(1, sRange.Length - 2).Split('-');
                         const string UPPERLIMIT = "?";
                         // "?" is the text RenderGarbageitem shows when MaximumQuantity is 0,
                         // meaning no upper limit. It is turned back into 9999, the same cap the
@@ -1784,10 +1783,9 @@ namespace Welririx.Billing
                     foreach (IAddressTemplateQtyItem objAddressTemplateQtyItem in objAddressTemplateQtyField.AddressTemplateQtyItems)
                     {
                         string sRange = Converter.CastToString(GetControlValueContaining("lblQtyItemRange" + objAddressTemplateQtyItem.QuantityItem.QuantityItemKey));
-                        string[] saRange = new string[2];
                         // Same "(min-max)" parsing as for garbage items, reading the
                         // lblQtyItemRange label written by RenderQuantityItems.
-                        saRange = sRange.Substring(1, sRange.Length - 2).Split('-');
+                        string[] saRange = sRange.Substring(1, sRange.Length - 2).Split('-');
 
                         const string UPPERLIMIT = "?";
                         if (saRange[1] == UPPERLIMIT)

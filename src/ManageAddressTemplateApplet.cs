@@ -199,8 +199,7 @@ namespace Welririx.Billing {
             if(this.ValidatePageControls()) {
                 IAddressTemplate l_objAddressTemplate = this.CompList.GetByID(m_ADDRESSTEMPLATE) as IAddressTemplate;
                 if(l_objAddressTemplate != null) {
-                    string l_sMode = NullDefault.StringDefault;
-                    l_sMode = Converter.CastToString(this.GetStateValue(m_SVMODE));
+                    string l_sMode = Converter.CastToString(this.GetStateValue(m_SVMODE));
                     if(l_sMode != NullDefault.StringDefault) {
                         if(l_sMode.Equals(m_ADD)) {
                             IAddressTemplate l_objNewAddressTemplate
@@ -668,9 +667,8 @@ namespace Welririx.Billing {
             GridState l_objAddressTemplateServiceGrid =
                 this.GetControlValueContaining(this.GetDecoratedName(m_ADDRTMPLTSERVICESGrid)) as GridState;
             if(l_objAddressTemplateServiceGrid != null) {
-                int l_iAddressTemplateServiceKey = NullDefault.IntDefault;
                 // Only the first deleted key in the grid state is handled per click.
-                l_iAddressTemplateServiceKey = Converter.CastToInt(l_objAddressTemplateServiceGrid.DeletedKeys[0]);
+                int l_iAddressTemplateServiceKey = Converter.CastToInt(l_objAddressTemplateServiceGrid.DeletedKeys[0]);
                 // Only services with a key above 1 may be deleted.
                 if(l_iAddressTemplateServiceKey > 1) {
                     IAddressTemplateService l_objAddressTemplateService =
